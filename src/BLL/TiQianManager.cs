@@ -105,7 +105,7 @@ namespace SolteZa.BLL
                 double newLoan = leftCaptical - ret.Part;
                 if (newLoan < 0)
                 {
-                    ret.Message = string.Format("部分还款金额 {0} 应大于剩余本金 {1}", ret.Part.ToString("N"), ret.LeftCapital.ToString("N"));
+                    ret.Message = string.Format("部分还款金额 {0} 不应大于剩余本金 {1}", ret.Part.ToString("N"), ret.LeftCapital.ToString("N"));
                     return ret;
                 }
 
