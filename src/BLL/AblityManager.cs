@@ -12,6 +12,11 @@ namespace SolteZa.BLL
 
         private static double benXi(double payment, int months, double monthRate)
         {
+            if (monthRate == 0)
+            {
+                return payment*months;
+            }
+
             return payment*
                    (Math.Pow(1 + monthRate, months) - 1)/
                    (monthRate*Math.Pow(1 + monthRate, months));

@@ -75,6 +75,11 @@ namespace SolteZa.BLL
         /// <returns></returns>
         private static double getPaymentMonth(double loan, int months, double monthRate)
         {
+            if (monthRate == 0)
+            {
+                return loan / months;
+            }
+
             //贷款金额*各月利率*(1+各月利率)^还款月数/((1+各月利率)^还款月数-1)
             return loan * monthRate * Math.Pow(1 + monthRate, months) /
                    (Math.Pow(1 + monthRate, months) - 1);
@@ -89,6 +94,11 @@ namespace SolteZa.BLL
         /// <returns></returns>
         public static int CalcMonths(double monthPayment, double loan, double monthRate)
         {
+            if (monthRate == 0)
+            {
+                return (int)Math.Ceiling(loan / monthPayment);
+            }
+
             double m1 = monthPayment/(monthPayment - loan*monthRate);
             double baseNumber = 1 + monthRate;
             double log = Math.Log(m1, baseNumber);

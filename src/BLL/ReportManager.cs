@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Web;
@@ -64,12 +65,21 @@ namespace SolteZa.BLL
             _months2 = getIntFromRequest("m2");
             _rate2 = getDoubleFromRequest("r2");
 
-            if (!String.IsNullOrEmpty(_first))
+            DateTime month;
+            if (parseMonth(_first, out month))
             {
-                int year = int.Parse(_first.Substring(0, 4));
-                int month = int.Parse(_first.Substring(4));
-                _dateTime = new DateTime(year, month, 1);
+                _dateTime = month;
             }
+
+            if (!parseMonth(_tiqian, out month))
+            {
+                _tiqian = "";
+            }
+        }
+
+        private static bool parseMonth(string yyyyMM, out DateTime month)
+        {
+            return DateTime.TryParseExact(yyyyMM, new[] { "yyyyMM", "yyyyM" }, CultureInfo.InvariantCulture, DateTimeStyles.None, out month);
         }
 
         public string BuildSummary()
@@ -389,9 +399,9 @@ namespace SolteZa.BLL
 
         private int getMonthsIndex()
         {
-            int firstY = int.Parse(_first.Substring(0, 4));
+            int firstY = _dateTime.Year;
             int tiqianY = int.Parse(_tiqian.Substring(0, 4));
-            int firstM = int.Parse(_first.Substring(4));
+            int firstM = _dateTime.Month;
             int tiqianM = int.Parse(_tiqian.Substring(4));
             return (tiqianY - firstY) * 12 + (tiqianM - firstM) + 1;
         }
