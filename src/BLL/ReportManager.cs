@@ -276,7 +276,7 @@ namespace SolteZa.BLL
             }
         }
 
-        private string getStrRowFromLoanMonthInfo2(LoanMonthInfo loanMonthInfo)
+        private string getStrTiQianRowFromLoanMonthInfo(LoanMonthInfo loanMonthInfo)
         {
             if (_contianDate)
             {
@@ -327,7 +327,7 @@ namespace SolteZa.BLL
 
                 if (index == topNum)
                 {
-                    ret.Append(getStrRowFromLoanMonthInfo2(loanMonthInfo));
+                    ret.Append(getStrTiQianRowFromLoanMonthInfo(loanMonthInfo));
                 }
                 else
                 {
@@ -373,13 +373,13 @@ namespace SolteZa.BLL
                     ret.Append(string.Format(_partRow_5, _part.ToString("N"), leftCaptical.ToString("N")));
                 }
 
-                double newLean = leftCaptical;
+                double newLoan = leftCaptical;
 
                 if (_monthPayment > 0)
                 {
-                    _months2 = calcMonths(_monthPayment, newLean, _rate2 / 12);
+                    _months2 = calcMonths(_monthPayment, newLoan, _rate2 / 12);
                 }
-                ret.Append(createTableAfterTiQian(newLean, _months2, _rate2, index + 1));
+                ret.Append(createTableAfterTiQian(newLoan, _months2, _rate2, index + 1));
             }
             else
             {
