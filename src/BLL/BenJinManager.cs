@@ -83,7 +83,6 @@ namespace SolteZa.BLL
 
         public static double GetLeftCaptical(double loan, int months, double rate, int monthIndex)
         {
-            double monthRate = rate / 12;
             double captialMonth = loan/months;
             return loan - captialMonth*monthIndex;
         }

@@ -114,7 +114,6 @@ namespace SolteZa.BLL
                 }
                 else
                 {
-                    LoanInfo loanInfo = BenJinManager.Calc(_loan, _months, _rate);
                     ret = "<tr><td class=\"tdLeft\">贷款金额</td><td class=\"tdRight\">{0}元</td><td class=\"tdLeft\">贷款期限</td><td class=\"tdRight\">{1}月</td></tr>";
                     ret += "<tr><td class=\"tdLeft\">贷款利率</td><td class=\"tdRight\">{2}%</td><td class=\"tdLeft\">还款方式</td><td class=\"tdRight\">等额本金</td></tr>";
                     ret += "<tr><td class=\"tdLeft\">首月还款</td><td class=\"tdRight\">{3}元</td><td class=\"tdLeft\">每月递减</td><td class=\"tdRight\">{4}元</td></tr>";
