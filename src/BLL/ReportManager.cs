@@ -25,6 +25,7 @@ namespace SolteZa.BLL
         double _rate2;
         bool _contianDate = true;
         DateTime _dateTime = DateTime.Now.AddMonths(1);
+        DateTime _tiqianMonth;
 
         string _RowCommon = "<tr><td>{0}</td><td>{1}</td><td>{2}</td><td>{3}</td><td>{4}</td><td>{5}</td></tr>";
         string _RowTiQian = "<tr><td rowspan=\"2\">{0}</td><td rowspan=\"2\">{1}</td><td>{2}</td><td>{3}</td><td>{4}</td><td>{5}</td></tr>";
@@ -71,7 +72,7 @@ namespace SolteZa.BLL
                 _dateTime = month;
             }
 
-            if (!parseMonth(_tiqian, out month))
+            if (!parseMonth(_tiqian, out _tiqianMonth))
             {
                 _tiqian = "";
             }
@@ -399,9 +400,9 @@ namespace SolteZa.BLL
         private int getMonthsIndex()
         {
             int firstY = _dateTime.Year;
-            int tiqianY = int.Parse(_tiqian.Substring(0, 4));
+            int tiqianY = _tiqianMonth.Year;
             int firstM = _dateTime.Month;
-            int tiqianM = int.Parse(_tiqian.Substring(4));
+            int tiqianM = _tiqianMonth.Month;
             return (tiqianY - firstY) * 12 + (tiqianM - firstM) + 1;
         }
 
